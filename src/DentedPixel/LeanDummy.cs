@@ -1,0 +1,7 @@
+namespace DentedPixel
+{
+	/// <summary>
+	/// This type has no members.
+	/// </summary>
+	public class LeanDummy {}
+}
