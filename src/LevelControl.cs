@@ -382,10 +382,9 @@ public class LevelControl : ManualSingleton<LevelControl>
                 _currentLevel++;
                 break;
             case EMode.VeryHard:
-                // VeryHard ends against VeryHardLockStars instead of a max level and shows the
-                // thanks panel. _isLoading stays true, which blocks any further NextLevel, Replay
-                // or Restart.
-                if (_currentLevel >= StarControl.Instance.VeryHardLockStars)
+                // VeryHard ends at its last level and shows the thanks panel. _isLoading stays
+                // true, which blocks any further NextLevel, Replay or Restart.
+                if (_currentLevel >= StarControl.Instance.VeryHardMaxLevel)
                 {
                     ShowMode = EMode.VeryHard;
                     _thanks.SetActive(true);
