@@ -12,13 +12,12 @@ namespace Host
 {
     /// <summary>
     /// Plays the Unity player's part: a new app start on a save folder, then typed commands
-    /// (click, drag, down/move/up, wait, focus, show), each running frames of the engine stand-in.
+    /// (click, drag, wait, focus, show), each running frames of the engine stand-in.
     /// </summary>
     public class Player
     {
-        public const string Usage = "commands: click PATH | drag X1 Y1 X2 Y2 | down X Y | move X Y | up | wait S | focus | show [PATH]";
+        public const string Usage = "commands: click PATH | drag X1 Y1 X2 Y2 | wait S | focus | show [PATH]";
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        Vector3 _pointer;
 
         public Player(string saveDir)
         {
@@ -63,15 +62,6 @@ namespace Host
                     Pointer(n[2], n[3], false);
                     Engine.Run(0.5f);
                     return "";
-                case "down" when n.Length == 2 && !n.Any(float.IsNaN):
-                case "move" when n.Length == 2 && !n.Any(float.IsNaN):
-                    Pointer(n[0], n[1], true);
-                    return "";
-                case "up" when n.Length == 0:
-                    Engine.Pointer(_pointer, false);
-                    Engine.Frame();
-                    Engine.Run(0.5f);
-                    return "";
                 case "wait" when n.Length == 1 && n[0] >= 0:
                     Engine.Run(n[0]);
                     return "";
@@ -94,8 +84,7 @@ namespace Host
         /// <summary>Pointer at a world point (as the finger is: the piece follows 0.75 above it) for one frame.</summary>
         void Pointer(float x, float y, bool pressed)
         {
-            _pointer = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
-            Engine.Pointer(_pointer, pressed);
+            Engine.Pointer(Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f)), pressed);
             Engine.Frame();
         }
 
@@ -126,7 +115,6 @@ namespace Host
                         break;
                     case SpriteRenderer sr: sb.Append(" color=").Append(Hex(sr.color)); break;
                     case Button: sb.Append(" [button]"); break;
-                    case Animator a when a.GetBool("Show"): sb.Append(" [Show]"); break;
                 }
             }
             sb.Append('\n');

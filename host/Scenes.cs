@@ -65,7 +65,6 @@ namespace Host
 
         static GameObject Wire(GameObject g, params UnityAction[] onClick)
         {
-            if (g.GetComponent<Image>() == null) g.AddComponent<Image>();
             var b = g.AddComponent<Button>();
             foreach (var a in onClick) b.onClick.AddListener(a);
             g.AddComponent<SoundClickUI>();
@@ -373,7 +372,6 @@ namespace Host
             for (int i = 1; i <= 3; i++)
             {
                 var step = Go("Step" + i, g.transform, false);
-                step.transform.localPosition = new Vector3(0f, 0f, 0f);
                 step.SetActive(false);
                 Set(level, "_step" + i, step);
             }
