@@ -357,7 +357,6 @@ namespace Host
                 var routesC = r.AddComponent<Routes>();
                 Set(routesC, "_rules", new[] { p.rule });
                 routesC.HintPos = new Vector3(p.x, p.y, 0f);
-                routesC.CacheNodes = new Node[0];
                 return routesC;
             }).ToArray();
             float left = Math.Min(minX, first) - 1f, right = Math.Max(maxX, first + 2 * (pieces.Length - 1)) + 1f;
