@@ -1,3 +1,5 @@
+// The start: stands in for the Unity player. It builds the scenes, runs the frames and turns typed
+// commands into taps, drags, waits and focus changes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,5 @@
+// Stands in for the scenes and level prefabs that the Unity editor would save: objects under the
+// names the scripts look up, serialized fields set, buttons wired, blank placeholder sprites and clips.
 using System;
 using System.Linq;
 using System.Reflection;
