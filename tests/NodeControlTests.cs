@@ -28,7 +28,7 @@ public class NodeControlTests
     List<List<Node>> Walk(int x, int y, params Rules[] rules)
     {
         var routes = new GameObject("piece").AddComponent<Routes>();
-        World.Set(routes, "_rules", rules);
+        Host.Scenes.Set(routes, "_rules", rules);
         return _control.GetEmptyNode(routes, x, y);
     }
 
