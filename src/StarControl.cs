@@ -52,6 +52,7 @@ public class StarControl : ManualSingleton<StarControl>
         // Callers pass a 1-based level. A level at or past Count is appended at the end, not
         // placed at its index.
         level--;
+        int before = GetTotalStar(mode);
         switch (mode)
         {
             case EMode.Easy:
@@ -93,10 +94,10 @@ public class StarControl : ManualSingleton<StarControl>
 
         SaveData();
 
-        // The first call sums every mode. Later calls add star to the cached total instead of
-        // summing again.
+        // The first call sums every mode. Later calls add what this mode gained to the cached
+        // total instead of summing again.
         if (_totalStars < 0) _totalStars = GetTotalStars();
-        else _totalStars += star;
+        else _totalStars += GetTotalStar(mode) - before;
         // The score is sent only when a user is signed in. The post result is ignored.
         if (Social.localUser.authenticated)
         {

@@ -91,6 +91,10 @@ public class MenuTests
         Assert.Contains("signed in", log);
         Assert.Contains("score 5 reported to LEADERBOARD_ID_PLACEHOLDER", log);
         Assert.Contains("Leaderboard: LEADERBOARD_ID_PLACEHOLDER", log);
+
+        // Three stars on a level that had two add one to the score, not three.
+        log = game.Do("click Canvas/Menu/Levels", "wait 1", "click " + Easy + "2/Unlocked", "wait 1", "drag -1 -2 0 0.25", "drag 1 -2 0 -0.75");
+        Assert.Contains("score 6 reported", log);
         game.NoErrors();
     }
 
