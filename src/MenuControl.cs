@@ -430,13 +430,13 @@ public class MenuControl : MonoBehaviour
         privatePolicy.transform.SetParent(this.gameObject.transform);
 				
         // 設置大小
-        uiPos.sizeDelta.Set(100, 40);
+        uiPos.sizeDelta = new Vector2(100, 40);
         // 一定要設置anchoredPosition3D而不是position
         uiPos.anchoredPosition3D = new Vector3(0, 0, 0);
         // Setting position below overrides these anchor values.
         uiPos.anchoredPosition = new Vector2(10, 10);
         uiPos.localScale = new Vector3(1, 1, 1);
-        uiPos.localPosition.Set(0, 0, 0);
+        uiPos.localPosition = new Vector3(0, 0, 0);
 
         // user privacy policy and set to bottom center
         Vector3 size_RT = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width,Screen.height));
@@ -514,12 +514,12 @@ public class MenuControl : MonoBehaviour
         url_UderLine.transform.SetParent(this.gameObject.transform);
 				
         // 設置大小
-        uiUderPos.sizeDelta.Set(100, 40);
+        uiUderPos.sizeDelta = new Vector2(100, 40);
         // 一定要設置anchoredPosition3D而不是position
         uiUderPos.anchoredPosition3D = new Vector3(0, 0, 0);
         uiUderPos.anchoredPosition = new Vector2(10, 10);
         uiUderPos.localScale = new Vector3(1, 1, 1);
-        uiUderPos.localPosition.Set(0, 0, 0);
+        uiUderPos.localPosition = new Vector3(0, 0, 0);
 
         // user privacy policy and set to bottom center
         Vector3 size_RT = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width,Screen.height));

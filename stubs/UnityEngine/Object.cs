@@ -205,8 +205,8 @@ namespace UnityEngine
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
 
-        public Vector3 localPosition;
-        public Vector3 localScale = Vector3.one;
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
@@ -267,7 +267,7 @@ namespace UnityEngine
     /// <summary>UI layout is not computed: anchored positions are the local position.</summary>
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
+        public Vector2 sizeDelta { get; set; }
 
         public Vector2 anchoredPosition
         {
