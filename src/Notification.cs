@@ -71,8 +71,8 @@ public class Notification : ManualSingleton<Notification>
 
     private void PostNotificationAfter2Days(int hour, int minute, string title, string message)
     {
-        // At or after the hour this skips ahead two days, but before it the reminder lands today.
-        var time = System.DateTime.Now.Hour >= hour ? System.DateTime.Now.AddDays(2) : System.DateTime.Now;
+        // Two days from today at the hour, whether the app starts before or after it.
+        var time = System.DateTime.Now.AddDays(2);
         time = new System.DateTime(time.Year, time.Month, time.Day, hour, minute, 0);
         NotificationManager.SendWithAppIcon(time - System.DateTime.Now, title, message, Color.green, NotificationIcon.Bell);
     }
