@@ -81,6 +81,8 @@ public class ScreenshotShare : MonoBehaviour
         // Shows the button again and gives it a short pause before the share sheet covers the app.
         yield return new WaitForSeconds(.5f);
 
+        // The share sheet takes the focus; the flag clears only when it comes back.
+        isFocus = false;
         new NativeShare()
             .AddFile(filePath)
             .SetSubject("title name")
