@@ -1,13 +1,18 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+
 public class HintControl : ManualSingleton<HintControl> {
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private int _maxHint = 5;
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private int _limitHint = 99;
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private int _minutePerHint = 5;
-    private HintControl.HintData _data;
-    private UnityEngine.Coroutine _timeCount;
-    private UnityEngine.WaitForSeconds _seconds;
+    private HintData _data;
+    private Coroutine _timeCount;
+    private WaitForSeconds _seconds;
     private string _hintTime;
     private int _notification = -1;
     private int _current = 4;
@@ -23,139 +28,138 @@ public class HintControl : ManualSingleton<HintControl> {
             return _hintTime;
         }
     }
-    public System.Action<int> OnValueChange;
+    public Action<int> OnValueChange;
     private static string SavePath {
         get {
-            return System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "Hint.dat");
+            return Path.Combine(Application.persistentDataPath, "Hint.dat");
         }
     }
     private void OnEnable() {
-        this._seconds = new UnityEngine.WaitForSeconds(1f);
-        if (System.IO.File.Exists(HintControl.SavePath)) {
-            this._data = this.LoadData();
+        _seconds = new WaitForSeconds(1f);
+        if (File.Exists(SavePath)) {
+            _data = LoadData();
         } else {
-            this.ResetClaimTime();
+            ResetClaimTime();
         }
-        if (this._data.HintCount < this._maxHint) {
-            this.ConvertHint();
+        if (_data.HintCount < _maxHint) {
+            ConvertHint();
         }
-        this.StartCountdown();
+        StartCountdown();
     }
     private void OnDisable() {
-        this.SaveData();
+        SaveData();
     }
     private void ConvertHint() {
-        UnityEngine.Debug.Log((object)"enter HintControl;ConvertHint job....");
-        if (this._data.HintCount < this._maxHint) {
-            System.TimeSpan lhs = this._data.HintDt - System.DateTime.Now;
-            if (lhs.TotalMinutes < 0.0) {
-                ++this._data.HintCount;
-                this._data.HintDt = this._data.HintDt.AddMinutes((double) this._minutePerHint);
-                this.SaveData();
-                this.PostNoti();
+        Debug.Log("enter HintControl;ConvertHint job....");
+        if (_data.HintCount < _maxHint) {
+            TimeSpan timeLeft = _data.HintDt - DateTime.Now;
+            if (timeLeft.TotalMinutes < 0.0) {
+                ++_data.HintCount;
+                _data.HintDt = _data.HintDt.AddMinutes(_minutePerHint);
+                SaveData();
+                PostNoti();
             }
         }
     }
     private void PostNoti() {
-        if (this.OnValueChange != null) {
-            this.OnValueChange(this.HintCount);
+        if (OnValueChange != null) {
+            OnValueChange(HintCount);
         }
-        if (this._data.HintCount < this._maxHint) {
-            ManualSingleton<Notification>.Instance.NotiHint(this._data.HintDt.AddMinutes((double) (this._minutePerHint * (this._maxHint - (this._data.HintCount + 1)))));
+        if (_data.HintCount < _maxHint) {
+            Notification.Instance.NotiHint(_data.HintDt.AddMinutes(_minutePerHint * (_maxHint - (_data.HintCount + 1))));
         } else {
-            ManualSingleton<Notification>.Instance.CancelHint();
+            Notification.Instance.CancelHint();
         }
     }
     public void AddHint(int count = 1) {
-        if (this._data.HintCount >= this._limitHint) {
+        if (_data.HintCount >= _limitHint) {
             return;
         }
-        this._data.HintCount += count;
-        this.SaveData();
-        this.PostNoti();
-        this.StartCountdown();
+        _data.HintCount += count;
+        SaveData();
+        PostNoti();
+        StartCountdown();
     }
     public bool AddToMax(int count = 2) {
-        int num = this.HintCount + count;
-        if (num < this._maxHint) {
-            this._data.HintCount = num;
+        int total = HintCount + count;
+        if (total < _maxHint) {
+            _data.HintCount = total;
         } else {
-            this._data.HintCount = this._maxHint;
+            _data.HintCount = _maxHint;
         }
-        this.SaveData();
-        this.PostNoti();
-        this.StartCountdown();
-        return num >= this._maxHint;
+        SaveData();
+        PostNoti();
+        StartCountdown();
+        return total >= _maxHint;
     }
     public bool UseHint() {
-        UnityEngine.Debug.Log((object) "enter HintControl:UseHint job....");
+        Debug.Log("enter HintControl:UseHint job....");
         MyAdsManager.Instance.ShowRewardVideoAds(eMyAdsTypes.VIDEO, "VIDEO");
-        if (this._data.HintCount <= 0) {
+        if (_data.HintCount <= 0) {
             return false;
         }
-        if (this._data.HintCount == this._maxHint) {
-            this._data.HintDt = System.DateTime.Now.AddMinutes((double) this._minutePerHint);
+        if (_data.HintCount == _maxHint) {
+            _data.HintDt = DateTime.Now.AddMinutes(_minutePerHint);
         }
-        --this._data.HintCount;
-        this.SaveData();
-        this.PostNoti();
-        this.StartCountdown();
+        --_data.HintCount;
+        SaveData();
+        PostNoti();
+        StartCountdown();
         return true;
     }
     private void StartCountdown() {
-        if (this._timeCount != null) {
-            this.StopCoroutine(this._timeCount);
+        if (_timeCount != null) {
+            StopCoroutine(_timeCount);
         }
-        this._timeCount = this.StartCoroutine(this.TimeCountDown());
+        _timeCount = StartCoroutine(TimeCountDown());
     }
-    private System.Collections.IEnumerator TimeCountDown() {
-        HintControl hintControl = this;
-        UnityEngine.Debug.Log((object) "enter HintControl:TimeCountDown job.....");
-        while (hintControl._data.HintCount < hintControl._maxHint) {
-            System.TimeSpan timeSpan = hintControl._data.HintDt - System.DateTime.Now;
-            hintControl._hintTime = timeSpan.Minutes.ToString() + ":" + timeSpan.Seconds.ToString();
+    private IEnumerator TimeCountDown() {
+        Debug.Log("enter HintControl:TimeCountDown job.....");
+        while (_data.HintCount < _maxHint) {
+            TimeSpan timeSpan = _data.HintDt - DateTime.Now;
+            _hintTime = timeSpan.Minutes.ToString() + ":" + timeSpan.Seconds.ToString();
             if (timeSpan.TotalSeconds <= 0.0) {
-                hintControl.ConvertHint();
+                ConvertHint();
             }
-            yield return (object) hintControl._seconds;
+            yield return _seconds;
         }
-        if (hintControl._notification != -1) {
-            Assets.SimpleAndroidNotifications.NotificationManager.Cancel(hintControl._notification);
+        if (_notification != -1) {
+            Assets.SimpleAndroidNotifications.NotificationManager.Cancel(_notification);
         }
-        hintControl._hintTime = "满时";
+        _hintTime = MAX;
     }
     private void ResetClaimTime() {
-        this._data = new HintControl.HintData(this._maxHint, System.DateTime.Now);
-        this.SaveData();
+        _data = new HintData(_maxHint, DateTime.Now);
+        SaveData();
     }
-    private HintControl.HintData LoadData() {
+    private HintData LoadData() {
         try {
-            using (System.IO.BinaryReader reader = new System.IO.BinaryReader(System.IO.File.Open(HintControl.SavePath, System.IO.FileMode.Open))) {
-                if (reader.ReadString() == HintControl.SaveFormat) {
+            using (BinaryReader reader = new BinaryReader(File.Open(SavePath, FileMode.Open))) {
+                if (reader.ReadString() == SaveFormat) {
                     int count = reader.ReadInt32();
-                    System.DateTime dt = System.DateTime.FromBinary(reader.ReadInt64());
-                    return new HintControl.HintData(count, dt);
+                    DateTime dt = DateTime.FromBinary(reader.ReadInt64());
+                    return new HintData(count, dt);
                 }
             }
-        } catch (System.Exception) {
+        } catch (Exception) {
         }
-        return new HintControl.HintData(this._maxHint, System.DateTime.Now);
+        return new HintData(_maxHint, DateTime.Now);
     }
     private void SaveData() {
-        using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(System.IO.File.Create(HintControl.SavePath))) {
-            writer.Write(HintControl.SaveFormat);
-            writer.Write(this._data.HintCount);
-            writer.Write(this._data.HintDt.ToBinary());
+        using (BinaryWriter writer = new BinaryWriter(File.Create(SavePath))) {
+            writer.Write(SaveFormat);
+            writer.Write(_data.HintCount);
+            writer.Write(_data.HintDt.ToBinary());
         }
     }
-    [System.Serializable]
+    [Serializable]
     public class HintData {
         public int HintCount;
-        public System.DateTime HintDt;
+        public DateTime HintDt;
 
-        public HintData(int count, System.DateTime dt) {
-            this.HintCount = count;
-            this.HintDt = dt;
+        public HintData(int count, DateTime dt) {
+            HintCount = count;
+            HintDt = dt;
         }
     }
 }
