@@ -34,7 +34,7 @@ public class HintUI : MonoBehaviour {
 
     private void Start() {
         _second = new WaitForSeconds(1f);
-        _control = ManualSingleton<HintControl>.Instance;
+        _control = HintControl.Instance;
         HintControl control = _control;
         control.OnValueChange = (Action<int>)Delegate.Combine(control.OnValueChange, new Action<int>(OnHintValueChange));
         OnHintValueChange(_control.HintCount);
@@ -50,7 +50,7 @@ public class HintUI : MonoBehaviour {
                     _isScaleHint = true;
                     _scale.SetBool("Show", _isScaleHint);
                 }
-                if (!_turnOff && !_isVideoEnable && ManualSingleton<Admob>.Instance.IsRewardLoaded() && _control.HintCount <= 0) {
+                if (!_turnOff && !_isVideoEnable && Admob.Instance.IsRewardLoaded() && _control.HintCount <= 0) {
                     _isVideoEnable = true;
                     _video.Play();
                 }
@@ -83,7 +83,7 @@ public class HintUI : MonoBehaviour {
         bool isReward = false;
         _video.gameObject.SetActive(false);
         Time.timeScale = 0f;
-        ManualSingleton<Admob>.Instance.ShowReward(delegate {
+        Admob.Instance.ShowReward(delegate {
             isReward = true;
         }, delegate {
             Time.timeScale = 1f;
@@ -109,6 +109,6 @@ public class HintUI : MonoBehaviour {
 
     private void ShowHint() {
         _hintTime++;
-        ManualSingleton<LevelControl>.Instance.ShowHint(_hintTime);
+        LevelControl.Instance.ShowHint(_hintTime);
     }
 }

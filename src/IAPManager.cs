@@ -57,7 +57,7 @@ public class IAPManager : ManualSingleton<IAPManager>, IStoreListener {
         m_StoreController = controller;
         m_StoreExtensionProvider = extensions;
         if (IsBoughtRemoveAds()) {
-            ManualSingleton<Admob>.Instance.IsNoAds = true;
+            Admob.Instance.IsNoAds = true;
             Object.FindObjectOfType<MenuControl>().DisableButtonAds();
         }
     }
@@ -69,7 +69,7 @@ public class IAPManager : ManualSingleton<IAPManager>, IStoreListener {
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
         string id = args.purchasedProduct.definition.id;
         if (id == "removead") {
-            ManualSingleton<Admob>.Instance.IsNoAds = true;
+            Admob.Instance.IsNoAds = true;
             Object.FindObjectOfType<MenuControl>().DisableButtonAds();
         }
         return PurchaseProcessingResult.Complete;

@@ -32,9 +32,9 @@ public class InputControl : MonoBehaviour {
                 } else {
                     _current.IncreaseLayer();
                     if (_current.CacheNodes.Length != 0) {
-                        ManualSingleton<Level>.Instance.Remove(_current);
+                        Level.Instance.Remove(_current);
                     }
-                    ManualSingleton<AudioController>.Instance.PlayReplace();
+                    AudioController.Instance.PlayReplace();
                 }
             }
         }
@@ -43,10 +43,10 @@ public class InputControl : MonoBehaviour {
             vector.y += 0.75f;
             vector.z = 0f;
             _current.transform.position = vector;
-            ManualSingleton<Level>.Instance.Guile(_current);
+            Level.Instance.Guile(_current);
         }
         if (Input.GetMouseButtonUp(0) && _current != null) {
-            ManualSingleton<Level>.Instance.Place(_current);
+            Level.Instance.Place(_current);
             _current = null;
         }
     }

@@ -5,13 +5,13 @@ public class Leaderboard : ManualSingleton<Leaderboard> {
         if (!Social.localUser.authenticated) {
             Social.localUser.Authenticate(delegate (bool success) {
                 if (success) {
-                    Social.ReportScore(ManualSingleton<StarControl>.Instance.GetTotalStars(), "LEADERBOARD_ID_PLACEHOLDER", delegate {
+                    Social.ReportScore(StarControl.Instance.GetTotalStars(), "LEADERBOARD_ID_PLACEHOLDER", delegate {
                     });
                     GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_ID_PLACEHOLDER");
                 }
             });
         } else {
-            Social.ReportScore(ManualSingleton<StarControl>.Instance.GetTotalStars(), "LEADERBOARD_ID_PLACEHOLDER", delegate {
+            Social.ReportScore(StarControl.Instance.GetTotalStars(), "LEADERBOARD_ID_PLACEHOLDER", delegate {
             });
             GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_ID_PLACEHOLDER");
         }

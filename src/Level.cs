@@ -97,18 +97,18 @@ public class Level : ManualSingleton<Level> {
     }
 
     protected virtual void Start() {
-        _nodeEmpty = ManualSingleton<ColorControl>.Instance.NodeEmpty;
-        Color[] colors = ManualSingleton<ColorControl>.Instance.GetColors(_routes.Length);
+        _nodeEmpty = ColorControl.Instance.NodeEmpty;
+        Color[] colors = ColorControl.Instance.GetColors(_routes.Length);
         for (int i = 0; i < _routes.Length; i++) {
             _routes[i].NodeColor = colors[i];
         }
-        ManualSingleton<CameraControl>.Instance.SetPotition(_camPos);
-        ManualSingleton<CameraControl>.Instance.SetView(_rectView);
+        CameraControl.Instance.SetPotition(_camPos);
+        CameraControl.Instance.SetView(_rectView);
         StarCountdown();
     }
 
     public virtual void StarCountdown() {
-        ManualSingleton<LevelControl>.Instance.StarCountdown(_timeCount[0], _timeCount[1], _timeCount[2]);
+        LevelControl.Instance.StarCountdown(_timeCount[0], _timeCount[1], _timeCount[2]);
     }
 
     public void Hint(int hintTime) {
@@ -216,7 +216,7 @@ public class Level : ManualSingleton<Level> {
         int num4 = num2 + _distY;
         if (_nodeControl.IsBound(num3, num4) && _grid[num3, num4] != null && !_grid[num3, num4].IsUsed) {
             ApplyRoutes(routes, num3, num4);
-            ManualSingleton<AudioController>.Instance.PlayPlace();
+            AudioController.Instance.PlayPlace();
         } else {
             routes.Reset();
         }
@@ -224,7 +224,7 @@ public class Level : ManualSingleton<Level> {
 
     private void ApplyRoutes(Routes routes, int x, int y) {
         routes.Place(x - _distX, y - _distY);
-        ManualSingleton<LevelControl>.Instance.PlayEffectPlace(new Vector3(x - _distX, y - _distY));
+        LevelControl.Instance.PlayEffectPlace(new Vector3(x - _distX, y - _distY));
         if (!_routeses.Contains(routes)) {
             _routeses.Add(routes);
         }

@@ -40,6 +40,6 @@ public class LevelButtonUI : MonoBehaviour {
     }
 
     public void SelectLevel() {
-        ManualSingleton<StarControl>.Instance.PlayLevel(_mode, base.transform.GetSiblingIndex());
+        StarControl.Instance.PlayLevel(_mode, base.transform.GetSiblingIndex());
     }
 }

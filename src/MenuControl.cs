@@ -96,7 +96,7 @@ public class MenuControl : MonoBehaviour
         // line with a null reference.
         _setting.transform.Find("Rate").gameObject.SetActive(false);
 
-        _starControl = ManualSingleton<StarControl>.Instance;
+        _starControl = StarControl.Instance;
 
         // get stars in list
         int currentStars = 0;
@@ -314,7 +314,7 @@ public class MenuControl : MonoBehaviour
     {
         Debug.Log("enter MenuControl:BuyRemoveAds job....");
 
-        ManualSingleton<IAPManager>.Instance.BuyRemoveAds();
+        IAPManager.Instance.BuyRemoveAds();
     }
 
     // premium

@@ -26,7 +26,7 @@ public class RateUI : MonoBehaviour
             {
                 PlayerPrefs.SetInt("Rated", 1);
 
-                ManualSingleton<HintControl>.Instance.AddHint(5);
+                HintControl.Instance.AddHint(5);
             }
         }
     }
