@@ -21,17 +21,17 @@ public class IAPManager : ManualSingleton<IAPManager>, IStoreListener {
     private void InitializePurchasing() {
         if (!IsInitialized()) {
             ConfigurationBuilder configurationBuilder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-            configurationBuilder.AddProduct("removead", ProductType.NonConsumable);
+            configurationBuilder.AddProduct(RemoveAds, ProductType.NonConsumable);
             UnityPurchasing.Initialize(this, configurationBuilder);
         }
     }
 
     public void BuyRemoveAds() {
-        BuyProductID("removead");
+        BuyProductID(RemoveAds);
     }
 
     public bool IsBoughtRemoveAds() {
-        Product product = m_StoreController.products.WithID("removead");
+        Product product = m_StoreController.products.WithID(RemoveAds);
         if (product != null) {
             return product.hasReceipt;
         }
@@ -68,7 +68,7 @@ public class IAPManager : ManualSingleton<IAPManager>, IStoreListener {
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
         string id = args.purchasedProduct.definition.id;
-        if (id == "removead") {
+        if (id == RemoveAds) {
             Admob.Instance.IsNoAds = true;
             Object.FindObjectOfType<MenuControl>().DisableButtonAds();
         }
