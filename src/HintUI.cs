@@ -35,8 +35,7 @@ public class HintUI : MonoBehaviour {
     private void Start() {
         _second = new WaitForSeconds(1f);
         _control = HintControl.Instance;
-        HintControl control = _control;
-        control.OnValueChange = (Action<int>)Delegate.Combine(control.OnValueChange, new Action<int>(OnHintValueChange));
+        _control.OnValueChange += OnHintValueChange;
         OnHintValueChange(_control.HintCount);
         StartCoroutine(HintRoutine());
     }
@@ -60,8 +59,7 @@ public class HintUI : MonoBehaviour {
     }
 
     private void OnDisable() {
-        HintControl control = _control;
-        control.OnValueChange = (Action<int>)Delegate.Remove(control.OnValueChange, new Action<int>(OnHintValueChange));
+        _control.OnValueChange -= OnHintValueChange;
     }
 
     private void OnHintValueChange(int hint) {
