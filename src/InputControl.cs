@@ -25,7 +25,7 @@ public class InputControl : MonoBehaviour {
         if (Input.GetMouseButtonDown(0) && !EventSystem.current.IsPointerOverGameObject()) {
             Ray ray = _camera.ScreenPointToRay(Input.mousePosition);
             RaycastHit2D raycastHit2D = Physics2D.Raycast(ray.origin, ray.direction, 20f);
-            if ((bool)raycastHit2D.collider && (bool)raycastHit2D.collider.GetComponent<Routes>()) {
+            if (raycastHit2D.collider && raycastHit2D.collider.GetComponent<Routes>()) {
                 _current = raycastHit2D.collider.GetComponent<Routes>();
                 if (!_current.IsActive) {
                     _current = null;

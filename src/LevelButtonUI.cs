@@ -22,24 +22,24 @@ public class LevelButtonUI : MonoBehaviour {
         if (_level == null) {
             _level = GetComponentInChildren<TextMeshProUGUI>();
         }
-        base.gameObject.name = (base.transform.GetSiblingIndex() + 1).ToString();
-        _level.text = base.gameObject.name;
+        gameObject.name = (transform.GetSiblingIndex() + 1).ToString();
+        _level.text = gameObject.name;
     }
 
     public void Unlock(int star) {
-        _child.SetActive(value: true);
+        _child.SetActive(true);
         for (int i = 0; i < star; i++) {
             _stars[i].fillAmount = 1f;
         }
     }
 
     public void SetCurrentLevel() {
-        _child.SetActive(value: true);
-        _go.SetActive(value: true);
+        _child.SetActive(true);
+        _go.SetActive(true);
         _go.transform.Find("Go").GetComponent<TextMeshProUGUI>().text = "继续";
     }
 
     public void SelectLevel() {
-        StarControl.Instance.PlayLevel(_mode, base.transform.GetSiblingIndex());
+        StarControl.Instance.PlayLevel(_mode, transform.GetSiblingIndex());
     }
 }
