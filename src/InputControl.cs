@@ -43,7 +43,7 @@ public class InputControl : MonoBehaviour {
             vector.y += 0.75f;
             vector.z = 0f;
             _current.transform.position = vector;
-            Level.Instance.Guile(_current);
+            Level.Instance.Guide(_current);
         }
         if (Input.GetMouseButtonUp(0) && _current != null) {
             Level.Instance.Place(_current);

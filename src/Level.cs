@@ -40,13 +40,13 @@ public class Level : ManualSingleton<Level> {
 
     private Color _nodeEmpty;
 
-    private int _guileX = -1;
+    private int _guideX = -1;
 
-    private int _guileY = -1;
+    private int _guideY = -1;
 
-    private Node[] _guiles;
+    private Node[] _guides;
 
-    private List<Routes> _routeses = new List<Routes>();
+    private List<Routes> _placedRoutes = new List<Routes>();
 
     private void OnValidate() {
         _nodes = GetComponentsInChildren<Node>();
@@ -113,7 +113,7 @@ public class Level : ManualSingleton<Level> {
 
     public void Hint(int hintTime) {
         float tweenTime = 0.3f;
-        float delay = _routeses.Count > 0 ? tweenTime : 0f;
+        float delay = _placedRoutes.Count > 0 ? tweenTime : 0f;
         Restart();
         if (hintTime > _routes.Length) {
             hintTime = _routes.Length;
@@ -128,9 +128,9 @@ public class Level : ManualSingleton<Level> {
     }
 
     public void Restart() {
-        for (int i = 0; i < _routeses.Count; i--, i++) {
-            _routeses[i].Reset();
-            Remove(_routeses[i]);
+        for (int i = 0; i < _placedRoutes.Count; i--, i++) {
+            _placedRoutes[i].Reset();
+            Remove(_placedRoutes[i]);
         }
     }
 
@@ -141,7 +141,7 @@ public class Level : ManualSingleton<Level> {
             routes.CacheNodes[i].IsUsed = false;
             routes.CacheNodes[i].Sprite.color = _nodeEmpty;
         }
-        _routeses.Remove(routes);
+        _placedRoutes.Remove(routes);
         RebuildNodes();
     }
 
@@ -150,8 +150,8 @@ public class Level : ManualSingleton<Level> {
     }
 
     private void RebuildNodes() {
-        for (int i = 0; i < _routeses.Count; i++) {
-            Routes routes = _routeses[i];
+        for (int i = 0; i < _placedRoutes.Count; i++) {
+            Routes routes = _placedRoutes[i];
             Vector2 vector = routes.transform.position;
             int cenX = Mathf.RoundToInt(vector.x);
             int cenY = Mathf.RoundToInt(vector.y);
@@ -173,42 +173,42 @@ public class Level : ManualSingleton<Level> {
         }
     }
 
-    public virtual void Guile(Routes routes) {
+    public virtual void Guide(Routes routes) {
         Vector2 vector = routes.transform.position;
         int posX = Mathf.RoundToInt(vector.x);
         int posY = Mathf.RoundToInt(vector.y);
-        Guile(routes, posX, posY);
+        Guide(routes, posX, posY);
     }
 
-    protected void Guile(Routes routes, int posX, int posY) {
+    protected void Guide(Routes routes, int posX, int posY) {
         int num = posX + _distX;
         int num2 = posY + _distY;
-        if (num == _guileX && num2 == _guileY) {
+        if (num == _guideX && num2 == _guideY) {
             return;
         }
-        if (_guileX != -1 || _guileY != -1) {
-            for (int i = 0; i < _guiles.Length; i++) {
-                _guiles[i].Sprite.color = _nodeEmpty;
+        if (_guideX != -1 || _guideY != -1) {
+            for (int i = 0; i < _guides.Length; i++) {
+                _guides[i].Sprite.color = _nodeEmpty;
             }
         }
         if (_nodeControl.IsBound(num, num2) && _grid[num, num2] != null && !_grid[num, num2].IsUsed) {
-            _guileX = num;
-            _guileY = num2;
+            _guideX = num;
+            _guideY = num2;
             Color nodeColor = routes.NodeColor;
             nodeColor.a = 0.5f;
-            _guiles = _nodeControl.GetNodeArray(_nodeControl.GetEmptyNode(routes, num, num2));
-            for (int j = 0; j < _guiles.Length; j++) {
-                _guiles[j].Sprite.color = nodeColor;
+            _guides = _nodeControl.GetNodeArray(_nodeControl.GetEmptyNode(routes, num, num2));
+            for (int j = 0; j < _guides.Length; j++) {
+                _guides[j].Sprite.color = nodeColor;
             }
         } else {
-            _guileX = -1;
-            _guileY = -1;
+            _guideX = -1;
+            _guideY = -1;
         }
     }
 
     public virtual void Place(Routes routes) {
-        _guileX = -1;
-        _guileY = -1;
+        _guideX = -1;
+        _guideY = -1;
         Vector2 vector = routes.transform.position;
         int num = Mathf.RoundToInt(vector.x);
         int num2 = Mathf.RoundToInt(vector.y);
@@ -225,8 +225,8 @@ public class Level : ManualSingleton<Level> {
     private void ApplyRoutes(Routes routes, int x, int y) {
         routes.Place(x - _distX, y - _distY);
         LevelControl.Instance.PlayEffectPlace(new Vector3(x - _distX, y - _distY));
-        if (!_routeses.Contains(routes)) {
-            _routeses.Add(routes);
+        if (!_placedRoutes.Contains(routes)) {
+            _placedRoutes.Add(routes);
         }
         List<List<Node>> emptyNode = _nodeControl.GetEmptyNode(routes, x, y);
         Node[] nodeArray = _nodeControl.GetNodeArray(emptyNode);

@@ -32,7 +32,7 @@ public class LevelTutorial : Level
         _step1.SetActive(true);
         // Points the guide at the target cell; the fields are floats, so they are truncated to
         // grid ints.
-        Guile(_routes[0], (int)_posRoute1.x, (int)_posRoute1.y);
+        Guide(_routes[0], (int)_posRoute1.x, (int)_posRoute1.y);
     }
 
     #endregion
@@ -69,7 +69,7 @@ public class LevelTutorial : Level
     {
     }
 
-    public override void Guile(Routes routes)
+    public override void Guide(Routes routes)
     {
     }
 
