@@ -59,39 +59,39 @@ public class Level : ManualSingleton<Level> {
     }
 
     private void OnEnable() {
-        int num = _nodes.Length;
-        if (num == 0) {
+        int count = _nodes.Length;
+        if (count == 0) {
             return;
         }
-        int[] array = new int[num];
-        int[] array2 = new int[num];
-        int num2 = array[0] = (int) _nodes[0].transform.position.x;
-        int num3 = array2[0] = (int) _nodes[0].transform.position.y;
-        int num4 = num2;
-        int num5 = num3;
-        for (int i = 1; i < num; i++) {
-            array[i] = (int) _nodes[i].transform.position.x;
-            array2[i] = (int) _nodes[i].transform.position.y;
-            if (array[i] < num2) {
-                num2 = array[i];
+        int[] nodeX = new int[count];
+        int[] nodeY = new int[count];
+        int minX = nodeX[0] = (int) _nodes[0].transform.position.x;
+        int minY = nodeY[0] = (int) _nodes[0].transform.position.y;
+        int maxX = minX;
+        int maxY = minY;
+        for (int i = 1; i < count; i++) {
+            nodeX[i] = (int) _nodes[i].transform.position.x;
+            nodeY[i] = (int) _nodes[i].transform.position.y;
+            if (nodeX[i] < minX) {
+                minX = nodeX[i];
             }
-            if (array2[i] < num3) {
-                num3 = array2[i];
+            if (nodeY[i] < minY) {
+                minY = nodeY[i];
             }
-            if (array[i] > num4) {
-                num4 = array[i];
+            if (nodeX[i] > maxX) {
+                maxX = nodeX[i];
             }
-            if (array2[i] > num5) {
-                num5 = array2[i];
+            if (nodeY[i] > maxY) {
+                maxY = nodeY[i];
             }
         }
-        _distX = 0 - num2;
-        _distY = 0 - num3;
-        _lengthX = num4 + _distX + 1;
-        _lengthY = num5 + _distY + 1;
+        _distX = -minX;
+        _distY = -minY;
+        _lengthX = maxX + _distX + 1;
+        _lengthY = maxY + _distY + 1;
         _grid = new Node[_lengthX, _lengthY];
-        for (int j = 0; j < num; j++) {
-            _grid[array[j] + _distX, array2[j] + _distY] = _nodes[j];
+        for (int j = 0; j < count; j++) {
+            _grid[nodeX[j] + _distX, nodeY[j] + _distY] = _nodes[j];
         }
         _nodeControl = new NodeControl(_grid, _lengthX, _lengthY);
     }
@@ -128,9 +128,9 @@ public class Level : ManualSingleton<Level> {
     }
 
     public void Restart() {
-        for (int i = 0; i < _placedRoutes.Count; i--, i++) {
-            _placedRoutes[i].Reset();
-            Remove(_placedRoutes[i]);
+        while (_placedRoutes.Count > 0) {
+            _placedRoutes[0].Reset();
+            Remove(_placedRoutes[0]);
         }
     }
 
@@ -155,13 +155,13 @@ public class Level : ManualSingleton<Level> {
             Vector2 vector = routes.transform.position;
             int cenX = Mathf.RoundToInt(vector.x);
             int cenY = Mathf.RoundToInt(vector.y);
-            int num = cenX + _distX;
-            int num2 = cenY + _distY;
+            int gridX = cenX + _distX;
+            int gridY = cenY + _distY;
             for (int j = 0; j < routes.CacheNodes.Length; j++) {
                 routes.CacheNodes[j].IsUsed = false;
                 routes.CacheNodes[j].Sprite.color = _nodeEmpty;
             }
-            Node[] nodeArray = _nodeControl.GetNodeArray(_nodeControl.GetEmptyNode(routes, num, num2));
+            Node[] nodeArray = _nodeControl.GetNodeArray(_nodeControl.GetEmptyNode(routes, gridX, gridY));
             for (int k = 0; k < nodeArray.Length; k++) {
                 nodeArray[k].IsUsed = true;
                 nodeArray[k].Sprite.color = routes.NodeColor;
@@ -181,9 +181,9 @@ public class Level : ManualSingleton<Level> {
     }
 
     protected void Guide(Routes routes, int posX, int posY) {
-        int num = posX + _distX;
-        int num2 = posY + _distY;
-        if (num == _guideX && num2 == _guideY) {
+        int gridX = posX + _distX;
+        int gridY = posY + _distY;
+        if (gridX == _guideX && gridY == _guideY) {
             return;
         }
         if (_guideX != -1 || _guideY != -1) {
@@ -191,12 +191,12 @@ public class Level : ManualSingleton<Level> {
                 _guides[i].Sprite.color = _nodeEmpty;
             }
         }
-        if (_nodeControl.IsBound(num, num2) && _grid[num, num2] != null && !_grid[num, num2].IsUsed) {
-            _guideX = num;
-            _guideY = num2;
+        if (_nodeControl.IsBound(gridX, gridY) && _grid[gridX, gridY] != null && !_grid[gridX, gridY].IsUsed) {
+            _guideX = gridX;
+            _guideY = gridY;
             Color nodeColor = routes.NodeColor;
             nodeColor.a = 0.5f;
-            _guides = _nodeControl.GetNodeArray(_nodeControl.GetEmptyNode(routes, num, num2));
+            _guides = _nodeControl.GetNodeArray(_nodeControl.GetEmptyNode(routes, gridX, gridY));
             for (int j = 0; j < _guides.Length; j++) {
                 _guides[j].Sprite.color = nodeColor;
             }
@@ -210,12 +210,12 @@ public class Level : ManualSingleton<Level> {
         _guideX = -1;
         _guideY = -1;
         Vector2 vector = routes.transform.position;
-        int num = Mathf.RoundToInt(vector.x);
-        int num2 = Mathf.RoundToInt(vector.y);
-        int num3 = num + _distX;
-        int num4 = num2 + _distY;
-        if (_nodeControl.IsBound(num3, num4) && _grid[num3, num4] != null && !_grid[num3, num4].IsUsed) {
-            ApplyRoutes(routes, num3, num4);
+        int posX = Mathf.RoundToInt(vector.x);
+        int posY = Mathf.RoundToInt(vector.y);
+        int gridX = posX + _distX;
+        int gridY = posY + _distY;
+        if (_nodeControl.IsBound(gridX, gridY) && _grid[gridX, gridY] != null && !_grid[gridX, gridY].IsUsed) {
+            ApplyRoutes(routes, gridX, gridY);
             AudioController.Instance.PlayPlace();
         } else {
             routes.Reset();
@@ -247,8 +247,7 @@ public class Level : ManualSingleton<Level> {
         while (i < nodes.Count) {
             FillNode(nodes[i], color);
             yield return new WaitForSeconds(0.05f);
-            int num = i + 1;
-            i = num;
+            i++;
         }
     }
 
