@@ -195,29 +195,29 @@ public class LevelControl : ManualSingleton<LevelControl>
         }else if(_totalStar == 3 )
         {
             //小于10，三颗星，显示
-            int xxm = new System.Random().Next(120);
+            int roll = new System.Random().Next(120);
             if (_currentLevel < 10) 
             {
                 _thanks.transform.parent.transform.Find("Complete/Complete").GetComponent<TextMeshProUGUI>().text = "太棒了"; 
 
             }
-            else if (xxm < 30)
+            else if (roll < 30)
             {
                 _thanks.transform.parent.transform.Find("Complete/Complete").GetComponent<TextMeshProUGUI>().text = "大神完美"; 
 
-            }else if (xxm < 50)
+            }else if (roll < 50)
             {
                 _thanks.transform.parent.transform.Find("Complete/Complete").GetComponent<TextMeshProUGUI>().text = "难以想象成就"; 
 
-            }else if (xxm < 70)
+            }else if (roll < 70)
             {
                 _thanks.transform.parent.transform.Find("Complete/Complete").GetComponent<TextMeshProUGUI>().text = "完美表现"; 
 
-            }else if (xxm < 90)
+            }else if (roll < 90)
             {
                 _thanks.transform.parent.transform.Find("Complete/Complete").GetComponent<TextMeshProUGUI>().text = "非常聪明"; 
 
-            }else if (xxm < 120)
+            }else if (roll < 120)
             {
                 _thanks.transform.parent.transform.Find("Complete/Complete").GetComponent<TextMeshProUGUI>().text = "天才表现"; 
 
