@@ -439,9 +439,6 @@ public class MenuControl : MonoBehaviour
         uiPos.localPosition = new Vector3(0, 0, 0);
 
         // user privacy policy and set to bottom center
-        Vector3 size_RT = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width,Screen.height));
-        Vector3 size_LT = Camera.main.ScreenToWorldPoint(new Vector2(0,Screen.height));
-        Vector3 size_RD = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height));
         Vector3 size_LD = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, 0));
 
         // The x is world 0, centred for a camera centred on the origin. The y is a fixed 1.9 world
@@ -480,7 +477,7 @@ public class MenuControl : MonoBehaviour
 	}
 
     // 開啟tran 和 粒子
-    private void pd()
+    private void PlayEffectCurrentLevel()
     {
         // translate to mode
         _effectCurrentLevel.transform.position = _currentLevelButton.transform.position;    // 開啟級別過周圍動畫
@@ -522,9 +519,6 @@ public class MenuControl : MonoBehaviour
         uiUderPos.localPosition = new Vector3(0, 0, 0);
 
         // user privacy policy and set to bottom center
-        Vector3 size_RT = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width,Screen.height));
-        Vector3 size_LT = Camera.main.ScreenToWorldPoint(new Vector2(0,Screen.height));
-        Vector3 size_RD = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height));
         Vector3 size_LD = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, 0));
 
         // This is 0.02 below the link's 1.9, so the underscores sit under the link's glyphs. Both
